@@ -1,0 +1,21 @@
+using Doodleman.Screens;
+
+namespace Doodleman.Framework
+{
+    /// <summary>
+    /// A slow, large, hard-hitting enemy. LastHealth stays at the base's 5, so the first Update
+    /// flashes a hit.
+    /// </summary>
+    class Giant : Enemy
+    {
+        public Giant(ScreenManager manager)
+            : base(manager)
+        {
+            Speed = .5f;
+            Head = manager.GiantHead;
+            BodySize = 50;
+            Power = 10;
+            Health = 50;
+        }
+    }
+}
