@@ -88,11 +88,8 @@ namespace Doodleman.Framework
         private void DrawTiledSprite(Texture2D sprite, Vector2 pos, float xTile, Color color)
         {
             SpriteBatch spriteBatch = manager.SpriteBatch;
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
-            // In Deferred mode these sampler states are read at End. SaveStateMode.None leaves
-            // Wrap set after this batch.
-            manager.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            manager.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+            // The wrapping sampler state lasts only for this batch.
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, SamplerState.LinearWrap, null, null);
             // The source rectangle is xTile times wider than the texture, so Wrap repeats the
             // texture. A fractional xTile is truncated.
             Rectangle dest = new Rectangle(0, 0, sprite.Width * (int)xTile, sprite.Height);

@@ -22,9 +22,9 @@ namespace Doodleman.Screens
         public override void Draw(GameTime gameTime)
         {
             base.Draw(gameTime);
-            // The offset grows with real time, about 40 pixels per second on both axes. Because
+            // The offset grows with game time, about 40 pixels per second on both axes. Because
             // the texture wraps, the paper scrolls diagonally without end.
-            DrawTiledSprite(background, new Vector2((float)gameTime.TotalRealTime.TotalMilliseconds / 25f), new Rectangle(0, 0, ScreenManager.GraphicsDevice.Viewport.Width, ScreenManager.GraphicsDevice.Viewport.Height), Color.White);
+            DrawTiledSprite(background, new Vector2((float)gameTime.TotalGameTime.TotalMilliseconds / 25f), new Rectangle(0, 0, ScreenManager.GraphicsDevice.Viewport.Width, ScreenManager.GraphicsDevice.Viewport.Height), Color.White);
         }
 
 
@@ -35,13 +35,10 @@ namespace Doodleman.Screens
         {
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
-            // Tiling implies wrapping, so this spritebatch must use this states.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred,
-                              SaveStateMode.None);
+            // Tiling implies wrapping, so this spritebatch must use a wrapping sampler state.
             // Wrap addressing lets the source rectangle run past the texture edges and repeat it.
-            // It is set after Begin so the batch setup does not replace it.
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend,
+                              SamplerState.LinearWrap, null, null);
 
             Rectangle texCoords = new Rectangle(tileArea.X - (int)offset.X, tileArea.Y - (int)offset.Y, tileArea.Width, tileArea.Height);
             Vector2 origin = new Vector2(tileArea.X + texCoords.Width / 2, tileArea.Y + texCoords.Height / 2);

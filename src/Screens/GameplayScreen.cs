@@ -476,13 +476,10 @@ namespace Doodleman.Screens
         {
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
-            // Tiling implies wrapping, so this spritebatch must use this states.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred,
-                              SaveStateMode.None);
-            // Wrap addressing lets a source rectangle larger than the texture repeat it. This
-            // setting has to come after Begin so the batch's state setup does not overwrite it.
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+            // Tiling implies wrapping, so this spritebatch must use a wrapping sampler state.
+            // Wrap addressing lets a source rectangle larger than the texture repeat it.
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend,
+                              SamplerState.LinearWrap, null, null);
 
             Rectangle texCoords = new Rectangle(tileArea.X - (int)offset.X, tileArea.Y - (int)offset.Y, tileArea.Width, tileArea.Height);
             // Drawing at the area centre with a half-size origin places the tiled rectangle

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
+using Doodleman.Framework;
 
 namespace Doodleman.Screens
 {

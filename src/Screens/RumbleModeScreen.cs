@@ -324,12 +324,9 @@ namespace Doodleman.Screens
         private void DrawTiledSprite(Texture2D sprite, Vector2 offset, Rectangle tileArea, Color color)
         {
             SpriteBatch batch = this.ScreenManager.SpriteBatch;
-            batch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
-
             // Wrap addressing together with a source rectangle as large as tileArea makes the
             // texture repeat across the whole area.
-            this.ScreenManager.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            this.ScreenManager.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+            batch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, SamplerState.LinearWrap, null, null);
 
             Rectangle sourceRectangle = new Rectangle(tileArea.X - (int)offset.X, tileArea.Y - (int)offset.Y, tileArea.Width, tileArea.Height);
             Vector2 destPosition = new Vector2(tileArea.X + sourceRectangle.Width / 2, tileArea.Y + sourceRectangle.Height / 2);

@@ -177,7 +177,7 @@ namespace Doodleman.Screens
 
 			// A 1x1 white pixel, so that a tint colour passed to Draw becomes the drawn colour.
 			// FadeBackBufferToBlack depends on it being white.
-			blankTexture = new Texture2D(GraphicsDevice, 1, 1, 1, TextureUsage.None, SurfaceFormat.Color);
+			blankTexture = new Texture2D(GraphicsDevice, 1, 1, false, SurfaceFormat.Color);
 			Color[] blackColors = new Color[] { Color.White };
 			blankTexture.SetData(blackColors);
 
@@ -261,9 +261,9 @@ namespace Doodleman.Screens
 			if (font.Spacing > 1.5f) spacingDelta = -spacingSpeed;
 
 			frames++;
-            // Sums real elapsed milliseconds. Once at least 1000 have passed, the frames counted
+            // Sums elapsed game milliseconds. Once at least 1000 have passed, the frames counted
             // in that window become the FPS, and both counters restart from zero.
-            frameTime += (int)gameTime.ElapsedRealTime.TotalMilliseconds;
+            frameTime += (int)gameTime.ElapsedGameTime.TotalMilliseconds;
 			if (frameTime >= TimeSpan.FromSeconds(1).TotalMilliseconds)
 			{
 				fps = frames;
@@ -338,7 +338,7 @@ namespace Doodleman.Screens
 			Rectangle viewport = new Rectangle(0, 0, GraphicsDevice.Viewport.Width, GraphicsDevice.Viewport.Height);
 			
 			spriteBatch.Begin();
-			spriteBatch.Draw(blankTexture, new Rectangle(0, 0, viewport.Width, viewport.Height), new Color(0, 0, 0, (byte)alpha));
+			spriteBatch.Draw(blankTexture, new Rectangle(0, 0, viewport.Width, viewport.Height), new Color(0, 0, 0, alpha));
 			spriteBatch.End();
 		}
 	}
