@@ -31,6 +31,8 @@ namespace Doodleman.Screens
 
             MenuEntries.Add(sfxVolumeEntry);
             MenuEntries.Add(musicVolumeEntry);
+            MenuEntries.Add(englishEntry);
+            MenuEntries.Add(spanishEntry);
         }
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
