@@ -51,15 +51,16 @@ namespace Doodleman.Screens
                 if (input.IsNewKeyPress(Keys.Left) || input.IsNewButtonPress(Buttons.DPadLeft) || input.IsNewButtonPress(Buttons.LeftThumbstickLeft))
                 {
                     // A step is only applied while the value stays in range. Stepping below 0
-                    // sends nothing, and the clamp below resets the value to 0.
-                    sfxVolume -= .1f;
+                    // sends nothing, and the clamp below resets the value to 0. Steps are rounded
+                    // to tenths, so that ten of them reach 0 or 1 exactly.
+                    sfxVolume = (float)Math.Round(sfxVolume - .1f, 1);
                     if (sfxVolume >= 0)
                         ChangeVolume(true);
                 }
                 if (input.IsNewKeyPress(Keys.Right) || input.IsNewButtonPress(Buttons.DPadRight) || input.IsNewButtonPress(Buttons.LeftThumbstickRight))
                 {
                     // Past 1 no change is sent, and the clamp below brings the value back to 1.
-                    sfxVolume += .1f;
+                    sfxVolume = (float)Math.Round(sfxVolume + .1f, 1);
                     if (sfxVolume <= 1)
                         ChangeVolume(true);
                 }
@@ -68,13 +69,13 @@ namespace Doodleman.Screens
             {
                 if (input.IsNewKeyPress(Keys.Left) || input.IsNewButtonPress(Buttons.DPadLeft) || input.IsNewButtonPress(Buttons.LeftThumbstickLeft))
                 {
-                    musicVolume -= .1f;
+                    musicVolume = (float)Math.Round(musicVolume - .1f, 1);
                     if (musicVolume >= 0)
                         ChangeVolume(false);
                 }
                 if (input.IsNewKeyPress(Keys.Right) || input.IsNewButtonPress(Buttons.DPadRight) || input.IsNewButtonPress(Buttons.LeftThumbstickRight))
                 {
-                    musicVolume += .1f;
+                    musicVolume = (float)Math.Round(musicVolume + .1f, 1);
                     if (musicVolume <= 1)
                         ChangeVolume(false);
                 }
