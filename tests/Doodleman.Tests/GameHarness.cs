@@ -137,8 +137,11 @@ namespace Doodleman.Tests
         public void Choose(int entry)
         {
             MenuScreen menu = Screens.OfType<MenuScreen>().Last();
-            while (menu.SelectedEntry != entry)
+            for (int i = 0; menu.SelectedEntry != entry; i++)
+            {
+                Assert.True(i < 20, "the menu has no entry " + entry);
                 Send(Keys.Down);
+            }
             Send(Keys.Enter);
             Settle();
         }

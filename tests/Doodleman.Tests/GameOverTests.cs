@@ -51,7 +51,7 @@ namespace Doodleman.Tests
                 GameOverScreen solo = new GameOverScreen(3, null, Difficulty.Easy, game.Screens[0], PlayerIndex.One, PlayerIndex.Two);
                 game.Manager.AddScreen(solo);
 
-                Type(game, "Ann\u2603Bee-Cee-Dee-Eee\n", Keys.Enter);
+                Type(game, "Ann\u2603Bee-Cee-Dee-E\n", Keys.Enter);
                 GameHarness.WaitFor(() => GameHarness.Get<string>(solo, "playerName") == "AnnBee-Cee-Dee-");
 
                 Type(game, "", Keys.Enter);
@@ -62,7 +62,7 @@ namespace Doodleman.Tests
                 // In co-op each name is capped at ten, and one entry joins the names and scores.
                 GameOverScreen coop = new GameOverScreen(2, 4, Difficulty.Hardcore, game.Screens[0], PlayerIndex.One, PlayerIndex.Two);
                 game.Manager.AddScreen(coop);
-                Type(game, "Abcdefghijkl\n", Keys.RightShift);
+                Type(game, "Abcdefghijk\n", Keys.RightShift);
                 Type(game, "Zed\n", Keys.LeftShift);
                 GameHarness.WaitFor(() => GameHarness.Get<string>(coop, "playerName") == "Abcdefghij" && GameHarness.Get<string>(coop, "player2Name") == "Zed");
 
