@@ -22,14 +22,14 @@ namespace Doodleman.Tests
         /// </summary>
         class Input : StringReader
         {
-            public readonly ManualResetEventSlim Read = new ManualResetEventSlim();
+            public readonly ManualResetEventSlim LineRead = new ManualResetEventSlim();
 
             public Input(string text) : base(text) { }
 
             public override string ReadLine()
             {
                 try { return base.ReadLine(); }
-                finally { Read.Set(); }
+                finally { LineRead.Set(); }
             }
         }
 
@@ -38,7 +38,7 @@ namespace Doodleman.Tests
             Input input = new Input(text);
             Console.SetIn(input);
             game.Send(keys);
-            Assert.True(input.Read.Wait(5000));
+            Assert.True(input.LineRead.Wait(5000));
         }
 
         [Fact]
