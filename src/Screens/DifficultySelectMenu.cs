@@ -87,7 +87,7 @@ namespace Doodleman.Screens
             // The fade is skipped only while transitioning off toward gameplay. When going back to
             // the menu it still fades.
             if (ScreenState != ScreenState.TransitionOff || !transitionOff)
-                ScreenManager.FadeBackBufferToBlack(TransitionAlpha);
+                ScreenManager.FadeBackBufferToBlack(255 - TransitionAlpha);
         }
     }
 }

@@ -74,6 +74,10 @@ namespace Doodleman.Tests
             GameHarness game = GameHarness.AtMainMenu();
             game.Choose(0);
             Assert.IsType<DifficultySelectMenu>(game.Screens.Last());
+            // The settled difficulty menu is drawn readable, not faded to black.
+            Color[] pixels = new Color[1280 * 720];
+            game.Game.GraphicsDevice.GetBackBufferData(pixels);
+            Assert.Contains(pixels, p => p.R + p.G + p.B > 0);
             game.Choose(1);
             GameplayScreen play = game.Top<GameplayScreen>();
             Player player = GameHarness.Get<Player>(play, "player");
