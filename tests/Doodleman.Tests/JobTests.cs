@@ -267,6 +267,12 @@ namespace Doodleman.Tests
             game.Choose(0);
             MessageBoxScreen box = game.Top<MessageBoxScreen>();
             Assert.Equal(DoodlemanGame.ResourceStrings["InstructionText"], GameHarness.Get<string>(box, "message"));
+            // The box does not wrap: the instructions fit the window with its 32-pixel padding.
+            foreach (string language in new[] { "es", "en" })
+            {
+                DoodlemanGame.InitializeLanguage(language);
+                Assert.True(game.Manager.Font.MeasureString(DoodlemanGame.ResourceStrings["InstructionText"]).X + 64 <= 1280, language);
+            }
             game.Send(Keys.Enter);
             game.Settle();
 
