@@ -29,6 +29,9 @@ namespace Doodleman.Framework
         public override void Update()
         {
             pos.X -= 10;
+            // Finished once the tail has fully left the left edge of the screen.
+            if (pos.X <= -(head.Width + body.Width * length + tail.Width))
+                Done = true;
         }
         public override void HandleInput(IList<Player> players, IList<Enemy> enemies)
         {

@@ -66,6 +66,18 @@ namespace Doodleman.Tests
         }
 
         [Fact]
+        public void WormIsDoneOnceItHasCrawledPastTheLeftEdge()
+        {
+            GameHarness game = new GameHarness();
+            Worm worm = new Worm(game.Manager) { Done = false };
+            int width = game.Manager.WormHead.Width + game.Manager.WormBody.Width * 10 + game.Manager.WormTail.Width;
+            for (int i = 0; i < 1000 && !worm.Done; i++)
+                worm.Update();
+            Assert.True(worm.Done);
+            Assert.InRange(GameHarness.Get<Vector2>(worm, "pos").X + width, -10, 0);
+        }
+
+        [Fact]
         public void FighterRegeneratesDiesAndRespawnsInTheMiddle()
         {
             GameHarness game = new GameHarness();
