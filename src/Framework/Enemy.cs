@@ -300,12 +300,20 @@ namespace Doodleman.Framework
                                     }
                                 }
                                 else
+                                {
                                     target = player.Position;
+                                    targetIsPlayer = true;
+                                    targetIndex = i;
+                                }
                             }
                         }
                     }
                     else
+                    {
                         target = players[0].Position;
+                        targetIsPlayer = true;
+                        targetIndex = 0;
+                    }
                 }
                 if (enemies != null)
                 {

@@ -114,6 +114,32 @@ namespace Doodleman.Tests
             enemy = new Enemy(game.Manager) { Position = new Vector2(500, 700) };
             enemy.HandleInput(new List<Player> { far, near });
             Assert.True(enemy.Position.X < 500);
+
+            // The dead fighter first in the list: the enemy keeps after the living one.
+            enemy = new Enemy(game.Manager) { Position = new Vector2(500, 700) };
+            for (int i = 0; i < 10; i++)
+                enemy.HandleInput(new List<Player> { near, far });
+            Assert.True(enemy.Position.X < 490);
+        }
+
+        [Fact]
+        public void RumbleComputerTurnsToANearerFighter()
+        {
+            GameHarness game = new GameHarness();
+            List<Player> players = new List<Player> { new Player(game.Manager, 0) { Position = new Vector2(100, 700) } };
+            List<Enemy> others = new List<Enemy> { new Enemy(game.Manager) { Position = new Vector2(560, 700) } };
+            Enemy enemy = new Enemy(game.Manager) { Position = new Vector2(500, 700), Health = 100 };
+            enemy.HandleInput(players, others);
+
+            // The chased computer runs off; at its next look round the fighter is the nearer.
+            others[0].Position = new Vector2(1250, 700);
+            players[0].Position = new Vector2(400, 700);
+            for (int i = 0; i < 100; i++)
+                enemy.HandleInput(players, others);
+            float x = enemy.Position.X;
+            for (int i = 0; i < 20; i++)
+                enemy.HandleInput(players, others);
+            Assert.True(enemy.Position.X < x);
         }
 
         [Fact]
