@@ -567,8 +567,8 @@ namespace Doodleman.Framework
                 Head = manager.GiantHead;
                 BodySize = 50;
                 Power = 25;
-                // Setting Health here after HP = health overwrites the received health with 50.
-                Health = 50;
+                // Health comes from the packet; 50 is only a new giant's starting health.
+                Health = health;
             }
         }
 
