@@ -77,14 +77,14 @@ namespace Doodleman.Framework
 
                     if (System.IO.File.Exists(Path.Combine(folderPath, "Leaderboard.dml")))
                     {
-                        Stream stream = System.IO.File.Open(Path.Combine(folderPath, "Leaderboard.dml"), FileMode.Open);
+                        using Stream stream = System.IO.File.Open(Path.Combine(folderPath, "Leaderboard.dml"), FileMode.Open);
                         entries = (List<Entry>)serializer.Deserialize(stream);
                         stream.Close();
                     }
 
                     if (System.IO.File.Exists(Path.Combine(folderPath, "CoopLeaderboard.dml")))
                     {
-                        Stream stream = System.IO.File.Open(Path.Combine(folderPath, "CoopLeaderboard.dml"), FileMode.Open);
+                        using Stream stream = System.IO.File.Open(Path.Combine(folderPath, "CoopLeaderboard.dml"), FileMode.Open);
                         coopEntries = (List<Entry>)serializer.Deserialize(stream);
                         stream.Close();
                     }
@@ -112,11 +112,11 @@ namespace Doodleman.Framework
 
                         // File.Create overwrites the whole file. Both files are always written,
                         // even if only one list changed.
-                        Stream stream = System.IO.File.Create(Path.Combine(folderPath, "Leaderboard.dml"));
+                        using Stream stream = System.IO.File.Create(Path.Combine(folderPath, "Leaderboard.dml"));
                         serializer.Serialize(stream, entries);
                         stream.Close();
 
-                        Stream stream2 = System.IO.File.Create(Path.Combine(folderPath, "CoopLeaderboard.dml"));
+                        using Stream stream2 = System.IO.File.Create(Path.Combine(folderPath, "CoopLeaderboard.dml"));
                         serializer.Serialize(stream2, coopEntries);
                         stream2.Close();
 

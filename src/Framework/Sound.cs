@@ -51,7 +51,7 @@ namespace Doodleman.Framework
                 string filePath = Path.Combine(container.Path, "Options.sav");
                 if (File.Exists(filePath))
                 {
-                    BinaryReader reader = new BinaryReader(File.Open(filePath, FileMode.Open));
+                    using BinaryReader reader = new BinaryReader(File.Open(filePath, FileMode.Open));
                     sfxVolume = reader.ReadSingle();
                     musicVolume = reader.ReadSingle();
                     // save is false here so loading doesn't immediately write the same values
