@@ -142,8 +142,8 @@ namespace Doodleman.Framework
                     {
                         if (r.Intersects(player.Bounds))
                             player.Health = 0;
-                        // The flag keeps the Powerup cue to one play per crumb per call.
-                        if (!killed)
+                        // The flag keeps the Powerup cue to one play per crumb per call, on a hit.
+                        if (!killed && r.Intersects(player.Bounds))
                         {
                             Sound.PlayCue("Powerup");
                             killed = true;
@@ -156,7 +156,7 @@ namespace Doodleman.Framework
                     {
                         if (r.Intersects(enemy.Bounds))
                             enemy.Health = 0;
-                        if (!killed)
+                        if (!killed && r.Intersects(enemy.Bounds))
                         {
                             Sound.PlayCue("Powerup");
                             killed = true;
