@@ -3,8 +3,8 @@ using Doodleman.Screens;
 namespace Doodleman.Framework
 {
     /// <summary>
-    /// A slow, large, hard-hitting enemy. LastHealth stays at the base's 5, so the first Update
-    /// flashes a hit.
+    /// A slow, large, hard-hitting enemy. LastHealth stays at the base's 5; the rise to 50 is no
+    /// drop, so the first Update shows no hit.
     /// </summary>
     class Giant : Enemy
     {
