@@ -219,7 +219,7 @@ namespace Doodleman.Screens
                         diff = GamerPresenceMode.DifficultyExtreme;
                         break;
                 }
-                gamer.Presence.PresenceMode = (coop ? GamerPresenceMode.LocalCoOp : GamerPresenceMode.SinglePlayer) | diff | GamerPresenceMode.Score;
+                gamer.Presence.PresenceMode = GamerPresenceMode.Score;
                 gamer.Presence.PresenceValue = coop ? player.Score + player2.Score : player.Score;
             }
 
