@@ -15,7 +15,7 @@ namespace Doodleman.Screens
     class MainMenu : MenuScreen
     {
         /// <summary>
-        /// When true, Draw fades in from black while the screen is active.
+        /// When true, Draw fades in from black while the screen transitions on.
         /// </summary>
         bool transition;
 
@@ -181,7 +181,7 @@ namespace Doodleman.Screens
             base.Draw(gameTime);
 
             //Fade from black when starting the game for the first time
-            if (ScreenState == ScreenState.Active && transition)
+            if (ScreenState == ScreenState.TransitionOn && transition)
                 ScreenManager.FadeBackBufferToBlack(255 - TransitionAlpha);
         }
     }
