@@ -273,15 +273,15 @@ namespace Doodleman.Screens
                 //Draw the health bars
                 Rectangle healthBarSource = new Rectangle(0, 0, (int)((double)healthBar.Width * player.Health / 100), healthBar.Height);
                 ScreenManager.SpriteBatch.Begin();
-                ScreenManager.SpriteBatch.Draw(healthBar, new Vector2(this.ScreenManager.ScreenBounds.Width - healthBar.Width * scale, 10 + height * scale) + ScreenManager.ScreenOffset, healthBarSource, player.Color, 0, Vector2.Zero, scale, SpriteEffects.None, 0);
+                ScreenManager.SpriteBatch.Draw(healthBar, new Vector2(this.ScreenManager.ScreenBounds.Width - healthBar.Width * scale, 10 + height) + ScreenManager.ScreenOffset, healthBarSource, player.Color, 0, Vector2.Zero, scale, SpriteEffects.None, 0);
                 //Draw the score
                 ScreenManager.SpriteBatch.DrawString(font, player.Score.ToString(), new Vector2(0, height) + ScreenManager.ScreenOffset, new Color(player.Color.R, player.Color.G, player.Color.B), 0, Vector2.Zero, fontScale, SpriteEffects.None, 0);
                 //Draw the timer
                 ScreenManager.SpriteBatch.DrawString(font, TimerString(), new Vector2(150, 0) + ScreenManager.ScreenOffset, Color.White);
                 ScreenManager.SpriteBatch.End();
 
-                // Scores use the unscaled offset while bars multiply it by scale again, so the two
-                // columns drift apart as more rows are drawn.
+                // The offset is already scaled, so scores and bars step down together, one bar
+                // height and 10 pixels a row.
                 height += healthBar.Height * scale + 10;
                 player.Draw();
             }
