@@ -19,15 +19,4 @@ namespace Doodleman.Screens
         TransitionOff,
         Hidden,
     }
-
-    /// <summary>
-    /// Describes the game difficulty.
-    /// </summary>
-    public enum Difficulty
-    {
-        Easy,
-        Normal,
-        Hardcore,
-        Impossible
-    }
 }
