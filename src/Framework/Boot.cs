@@ -17,7 +17,7 @@ namespace Doodleman.Framework
         Texture2D boot = null;
         float rotation = 0;
         Vector2 position = Vector2.Zero;
-        float horizontalVelocity = 0;
+        float xDestination = 0;
         float force = 0;
         int stomps = 5;
         bool stomping = true;
@@ -47,8 +47,8 @@ namespace Doodleman.Framework
                     stomping = false;
                     stomps--;
 
-                    horizontalVelocity = random.Next(manager.ScreenBounds.Width);
-                    force = position.X - horizontalVelocity;
+                    xDestination = random.Next(manager.ScreenBounds.Width);
+                    force = position.X - xDestination;
                 }
             }
             else
@@ -66,12 +66,12 @@ namespace Doodleman.Framework
                 if (position.Y <= 50 && stomps > 0)
                 {
                     rotation = MathHelper.SmoothStep(rotation, -force / 1000f, .2f);
-                    position.X = MathHelper.SmoothStep(position.X, horizontalVelocity, .2f);
+                    position.X = MathHelper.SmoothStep(position.X, xDestination, .2f);
 
                     // Stomps again only once the rounded X equals the integer goal. SmoothStep
                     // with .2 approaches the goal without passing it, so rounding is what lets the
                     // match happen.
-                    if (Math.Round(position.X) == horizontalVelocity)
+                    if (Math.Round(position.X) == xDestination)
                     {
                         stomping = true;
                     }
@@ -91,11 +91,11 @@ namespace Doodleman.Framework
             // Do the hit detection
             if (stomping)
             {
-                Rectangle stompSize = new Rectangle((int)(position.X - boot.Width / 2), (int)position.Y, boot.Width, boot.Height);
+                Rectangle stompBounds = new Rectangle((int)(position.X - boot.Width / 2), (int)position.Y, boot.Width, boot.Height);
 
                 foreach (Player stompPlayer in players)
                 {
-                    if (stompPlayer.Bounds.Intersects(stompSize) && stompPlayer.Health > 0)
+                    if (stompPlayer.Bounds.Intersects(stompBounds) && stompPlayer.Health > 0)
                     {
                         stompPlayer.Health -= 100;
                         Sound.PlayCue("Hit");
@@ -104,7 +104,7 @@ namespace Doodleman.Framework
 
                 foreach (Enemy enemy in enemies)
                 {
-                    if (enemy.Bounds.Intersects(stompSize) && enemy.Health > 0)
+                    if (enemy.Bounds.Intersects(stompBounds) && enemy.Health > 0)
                     {
                         enemy.Health -= 100;
                         Sound.PlayCue("Hit");

@@ -16,10 +16,10 @@ namespace Doodleman.Framework
         ScreenManager manager;
         Texture2D cookie;
         bool hasCrumbled = false;
-        private Texture2D[] crumb = new Texture2D[3];
+        private Texture2D[] crumbTextures = new Texture2D[3];
         /// <summary>
         /// Each crumb packs its centre position in X and Y, its sideways drift per frame in Z, and
-        /// its index into crumb[] (0 to 2) in W.
+        /// its index into crumbTextures (0 to 2) in W.
         /// </summary>
         List<Vector4> crumbs = new List<Vector4>();
         float rotation = 0;
@@ -32,9 +32,9 @@ namespace Doodleman.Framework
         {
             this.manager = manager;
             cookie = manager.Cookie;
-            crumb[0] = manager.CookieCrumb0;
-            crumb[1] = manager.CookieCrumb1;
-            crumb[2] = manager.CookieCrumb2;
+            crumbTextures[0] = manager.CookieCrumb0;
+            crumbTextures[1] = manager.CookieCrumb1;
+            crumbTextures[2] = manager.CookieCrumb2;
             // The cookie's centre sits half its height above the bottom edge, so it rests on the
             // floor. It starts half its width left of the screen, so it enters fully hidden.
             position.Y = manager.ScreenBounds.Height - cookie.Height / 2;
@@ -120,7 +120,7 @@ namespace Doodleman.Framework
                 newCrumb.X += crumb.Z;
                 // A crumb is dropped once its centre is half its texture height below the bottom
                 // edge, so it is fully off screen.
-                if (newCrumb.Y < manager.ScreenBounds.Height + this.crumb[(int)newCrumb.W].Height / 2)
+                if (newCrumb.Y < manager.ScreenBounds.Height + this.crumbTextures[(int)newCrumb.W].Height / 2)
                     newCrumbs.Add(newCrumb);
             }
             crumbs = newCrumbs;
@@ -134,16 +134,16 @@ namespace Doodleman.Framework
                 bool killed = false;
 
                 // The hit box is centred on the crumb position, matching the origin used in Draw.
-                Rectangle r = new Rectangle((int)(crumb.X - this.crumb[(int)crumb.W].Width / 2), (int)(crumb.Y - this.crumb[(int)crumb.W].Height / 2), this.crumb[(int)crumb.W].Width, this.crumb[(int)crumb.W].Height); 
+                Rectangle crumbBounds = new Rectangle((int)(crumb.X - this.crumbTextures[(int)crumb.W].Width / 2), (int)(crumb.Y - this.crumbTextures[(int)crumb.W].Height / 2), this.crumbTextures[(int)crumb.W].Width, this.crumbTextures[(int)crumb.W].Height); 
 
                 foreach (Player player in players)
                 {
                     if (player.Health > 0)
                     {
-                        if (r.Intersects(player.Bounds))
+                        if (crumbBounds.Intersects(player.Bounds))
                             player.Health = 0;
                         // The flag keeps the Powerup cue to one play per crumb per call, on a hit.
-                        if (!killed && r.Intersects(player.Bounds))
+                        if (!killed && crumbBounds.Intersects(player.Bounds))
                         {
                             Sound.PlayCue("Powerup");
                             killed = true;
@@ -154,9 +154,9 @@ namespace Doodleman.Framework
                 {
                     if (enemy.Health > 0)
                     {
-                        if (r.Intersects(enemy.Bounds))
+                        if (crumbBounds.Intersects(enemy.Bounds))
                             enemy.Health = 0;
-                        if (!killed && r.Intersects(enemy.Bounds))
+                        if (!killed && crumbBounds.Intersects(enemy.Bounds))
                         {
                             Sound.PlayCue("Powerup");
                             killed = true;
@@ -179,7 +179,7 @@ namespace Doodleman.Framework
             {
                 foreach (Vector4 crumb in crumbs)
                 {
-                    spriteBatch.Draw(this.crumb[(int)crumb.W], new Vector2(crumb.X, crumb.Y) + manager.ScreenOffset, null, Color.White, 0, new Vector2(this.crumb[(int)crumb.W].Width / 2, this.crumb[(int)crumb.W].Height / 2), 1.0f, SpriteEffects.None, 0);
+                    spriteBatch.Draw(this.crumbTextures[(int)crumb.W], new Vector2(crumb.X, crumb.Y) + manager.ScreenOffset, null, Color.White, 0, new Vector2(this.crumbTextures[(int)crumb.W].Width / 2, this.crumbTextures[(int)crumb.W].Height / 2), 1.0f, SpriteEffects.None, 0);
                 }
             }
 

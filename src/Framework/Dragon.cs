@@ -87,7 +87,7 @@ namespace Doodleman.Framework
                             position.Y = MathHelper.SmoothStep(position.Y, yDestination, 0.1f);
                             // A new target is picked once both values fall in the same 100-pixel
                             // band, e.g. 347 and 312 both give 300.
-                            if (TensRound(position.Y) == TensRound(yDestination))
+                            if (HundredsRound(position.Y) == HundredsRound(yDestination))
                                 yDestination = random.Next(dragonOpen.Height, manager.ScreenBounds.Height);
                         }
                         
@@ -120,7 +120,7 @@ namespace Doodleman.Framework
                         {
                             open = true;
                             position.Y = MathHelper.SmoothStep(position.Y, yDestination, 0.1f);
-                            if (TensRound(position.Y) == TensRound(yDestination))
+                            if (HundredsRound(position.Y) == HundredsRound(yDestination))
                                 yDestination = random.Next(dragonOpen.Height, manager.ScreenBounds.Height);
                         }
 
@@ -213,7 +213,7 @@ namespace Doodleman.Framework
         /// <summary>
         /// Truncates toward zero to a multiple of 100: 347.9 gives 300, and -50 gives 0.
         /// </summary>
-        private int TensRound(float value)
+        private int HundredsRound(float value)
         {
             int rounder = (int)(value / 100.0f);
 

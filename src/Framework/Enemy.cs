@@ -729,7 +729,7 @@ namespace Doodleman.Framework
             Vector2 endOfLeftLeg = new Vector2(-legLength * leftLeg.X, crotch.Y + leftLeg.Y * legLength);
             Vector2 rightLeg = new Vector2((float)Math.Cos(rightLegRotation), (float)Math.Sin(rightLegRotation));
             Vector2 endOfRightLeg = new Vector2(legLength * rightLeg.X, crotch.Y + rightLeg.Y * legLength);
-            Vector2 Head = new Vector2(-head.Width / 2, (int)(neck.Y - head.Height));
+            Vector2 headPosition = new Vector2(-head.Width / 2, (int)(neck.Y - head.Height));
 
             Vector2 feet = new Vector2(position.X + manager.ScreenBounds.X, position.Y - bounce + legLength + manager.ScreenBounds.Y);
 
@@ -738,7 +738,7 @@ namespace Doodleman.Framework
             // Bounds are rebuilt only here, so hit detection uses the pose from the last Draw. It
             // spans from the left arm tip to the right arm tip and from the head top to the lower
             // foot, in arena coordinates without the screen offset.
-            bounds = new Rectangle((int)(endOfLeftArm.X + feet.X - manager.ScreenBounds.X), (int)(Head.Y + feet.Y - manager.ScreenBounds.Y), (int)(endOfRightArm.X - endOfLeftArm.X), (int)(-Head.Y + Math.Max(endOfLeftLeg.Y, endOfRightLeg.Y)));
+            bounds = new Rectangle((int)(endOfLeftArm.X + feet.X - manager.ScreenBounds.X), (int)(headPosition.Y + feet.Y - manager.ScreenBounds.Y), (int)(endOfRightArm.X - endOfLeftArm.X), (int)(-headPosition.Y + Math.Max(endOfLeftLeg.Y, endOfRightLeg.Y)));
 
             if(drawBam && hitTime > 0)
             {
@@ -766,7 +766,7 @@ namespace Doodleman.Framework
 
             spriteBatch.Begin();
 
-            spriteBatch.Draw(head, Head + new Vector2((int)feet.X, (int)feet.Y), color);
+            spriteBatch.Draw(head, headPosition + new Vector2((int)feet.X, (int)feet.Y), color);
 
             spriteBatch.End();
         }

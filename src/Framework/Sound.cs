@@ -28,12 +28,12 @@ namespace Doodleman.Framework
         public static void Initialize()
         {
             audioEngine = new AudioEngine(@"Content/Audio/Sound.xgs");
-            wave = new WaveBank(audioEngine, @"Content/Audio/Wave Bank.xwb");
-            sound = new SoundBank(audioEngine, @"Content/Audio/Sound Bank.xsb");
+            waveBank = new WaveBank(audioEngine, @"Content/Audio/Wave Bank.xwb");
+            soundBank = new SoundBank(audioEngine, @"Content/Audio/Sound Bank.xsb");
         }
         private static AudioEngine audioEngine;
-        private static WaveBank wave;
-        private static SoundBank sound;
+        private static WaveBank waveBank;
+        private static SoundBank soundBank;
 
         private static StorageDevice storageDevice;
 
@@ -90,14 +90,14 @@ namespace Doodleman.Framework
         {
             try
             {
-                sound.PlayCue(cue);
+                soundBank.PlayCue(cue);
             }
             catch (InvalidOperationException) { }
         }
 
         public static Cue GetCue(string cue)
         {
-            return sound.GetCue(cue);
+            return soundBank.GetCue(cue);
         }
 
         public static void SetCategoryVolume(string category, float volume, bool save)

@@ -62,9 +62,9 @@ namespace Doodleman.Screens
 
             // The confirm prompt sits 100 pixels left of centre and 150 pixels above the bottom.
             // Its text starts 1.25 button widths to the right.
-            Vector2 pos2 = new Vector2(ScreenManager.GraphicsDevice.Viewport.Width / 2 - 100, ScreenManager.GraphicsDevice.Viewport.Height - 150);
-            Vector2 textPos = new Vector2(pos2.X + ScreenManager.AButton.Width * 1.25f, pos2.Y);
-            spriteBatch.Draw(ScreenManager.AButton, pos2, col);
+            Vector2 aButtonPos = new Vector2(ScreenManager.GraphicsDevice.Viewport.Width / 2 - 100, ScreenManager.GraphicsDevice.Viewport.Height - 150);
+            Vector2 textPos = new Vector2(aButtonPos.X + ScreenManager.AButton.Width * 1.25f, aButtonPos.Y);
+            spriteBatch.Draw(ScreenManager.AButton, aButtonPos, col);
             spriteBatch.DrawString(font, DoodlemanGame.ResourceStrings["Confirm"], textPos, col);
 
             spriteBatch.End();

@@ -324,11 +324,11 @@ namespace Doodleman.Screens
 
             // The Start button sits 100 pixels left of centre and 75 above the panel bottom. Its
             // label starts right after the button texture's width.
-            Vector2 confirmAButtonPosition = new Vector2(ScreenManager.GraphicsDevice.Viewport.Width / 2 - 100, panel.Y + panel.Height - 75);
-            Vector2 confirmADescPosition = new Vector2(confirmAButtonPosition.X + ScreenManager.StartButton.Width, confirmAButtonPosition.Y);
+            Vector2 confirmButtonPosition = new Vector2(ScreenManager.GraphicsDevice.Viewport.Width / 2 - 100, panel.Y + panel.Height - 75);
+            Vector2 confirmDescPosition = new Vector2(confirmButtonPosition.X + ScreenManager.StartButton.Width, confirmButtonPosition.Y);
 
-            spriteBatch.Draw(ScreenManager.StartButton, confirmAButtonPosition, buttonColor);
-            spriteBatch.DrawString(font, DoodlemanGame.ResourceStrings["Confirm"], confirmADescPosition, buttonColor);
+            spriteBatch.Draw(ScreenManager.StartButton, confirmButtonPosition, buttonColor);
+            spriteBatch.DrawString(font, DoodlemanGame.ResourceStrings["Confirm"], confirmDescPosition, buttonColor);
 
 
             spriteBatch.End();

@@ -114,10 +114,10 @@ namespace Doodleman.Screens
         /// <summary>
         /// Uses the given text as is, with no resource lookup.
         /// </summary>
-        public MenuEntry(string name, string desctiption)
+        public MenuEntry(string text, string description)
         {
-            this.text = name;
-            this.details = desctiption;
+            this.text = text;
+            this.details = description;
         }
 
         public virtual void Update(MenuScreen screen, bool isSelected, GameTime gameTime)

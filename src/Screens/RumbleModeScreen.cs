@@ -295,14 +295,14 @@ namespace Doodleman.Screens
             Texture2D texture = this.ScreenManager.BlankTexture;
             // Four letterbox bands cover the viewport outside ScreenBounds; the top and bottom
             // bands use ScreenOffset.Y as their height, and the side bands use ScreenBounds.X.
-            Rectangle r1 = new Rectangle(0, 0, this.ScreenManager.GraphicsDevice.Viewport.Width, (int)this.ScreenManager.ScreenOffset.Y);
-            Rectangle r2 = new Rectangle(0, this.ScreenManager.ScreenBounds.Height + this.ScreenManager.ScreenBounds.Y, this.ScreenManager.GraphicsDevice.Viewport.Width, (int)this.ScreenManager.ScreenOffset.Y);
-            Rectangle r3 = new Rectangle(0, 0, this.ScreenManager.ScreenBounds.X, this.ScreenManager.GraphicsDevice.Viewport.Height);
-            Rectangle r4 = new Rectangle(this.ScreenManager.ScreenBounds.X + this.ScreenManager.ScreenBounds.Width, 0, this.ScreenManager.ScreenBounds.X, this.ScreenManager.GraphicsDevice.Viewport.Height);
-            ScreenManager.SpriteBatch.Draw(texture, r1, Color.Black);
-            ScreenManager.SpriteBatch.Draw(texture, r2, Color.Black);
-            ScreenManager.SpriteBatch.Draw(texture, r3, Color.Black);
-            ScreenManager.SpriteBatch.Draw(texture, r4, Color.Black);
+            Rectangle top = new Rectangle(0, 0, this.ScreenManager.GraphicsDevice.Viewport.Width, (int)this.ScreenManager.ScreenOffset.Y);
+            Rectangle bottom = new Rectangle(0, this.ScreenManager.ScreenBounds.Height + this.ScreenManager.ScreenBounds.Y, this.ScreenManager.GraphicsDevice.Viewport.Width, (int)this.ScreenManager.ScreenOffset.Y);
+            Rectangle left = new Rectangle(0, 0, this.ScreenManager.ScreenBounds.X, this.ScreenManager.GraphicsDevice.Viewport.Height);
+            Rectangle right = new Rectangle(this.ScreenManager.ScreenBounds.X + this.ScreenManager.ScreenBounds.Width, 0, this.ScreenManager.ScreenBounds.X, this.ScreenManager.GraphicsDevice.Viewport.Height);
+            ScreenManager.SpriteBatch.Draw(texture, top, Color.Black);
+            ScreenManager.SpriteBatch.Draw(texture, bottom, Color.Black);
+            ScreenManager.SpriteBatch.Draw(texture, left, Color.Black);
+            ScreenManager.SpriteBatch.Draw(texture, right, Color.Black);
 
             ScreenManager.SpriteBatch.End();
             
@@ -312,11 +312,11 @@ namespace Doodleman.Screens
         {
             // The remaining TimeSpan string is split on '.' and ':'. The last part is the fraction
             // cut to two digits, and the one before it is the seconds.
-            string[] time = this.time.Subtract(timer.Elapsed).ToString().Split(new char[] { '.', ':' });
+            string[] parts = this.time.Subtract(timer.Elapsed).ToString().Split(new char[] { '.', ':' });
             // This relies on a fractional part being present; a whole-second TimeSpan prints no
             // fraction, so the last part would be the seconds.
-            time[time.Length - 1] = time[time.Length - 1].Substring(0, 2);
-            string result = String.Format("{0}:{1}.{2}", this.time.Subtract(timer.Elapsed).Minutes, time[time.Length - 2], time[time.Length - 1]);
+            parts[parts.Length - 1] = parts[parts.Length - 1].Substring(0, 2);
+            string result = String.Format("{0}:{1}.{2}", this.time.Subtract(timer.Elapsed).Minutes, parts[parts.Length - 2], parts[parts.Length - 1]);
             return result;
         }
 

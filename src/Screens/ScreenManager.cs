@@ -178,8 +178,8 @@ namespace Doodleman.Screens
 			// A 1x1 white pixel, so that a tint colour passed to Draw becomes the drawn colour.
 			// FadeBackBufferToBlack depends on it being white.
 			blankTexture = new Texture2D(GraphicsDevice, 1, 1, false, SurfaceFormat.Color);
-			Color[] blackColors = new Color[] { Color.White };
-			blankTexture.SetData(blackColors);
+			Color[] whiteColors = new Color[] { Color.White };
+			blankTexture.SetData(whiteColors);
 
 			spacingDelta = spacingSpeed;
 

@@ -96,9 +96,9 @@ namespace Doodleman.Screens
 			float entryScale = 0.75f;
 
 			int i = 1;
-			Entry[] glbEntries = coop ? coopEntries : entries;
+			Entry[] shownEntries = coop ? coopEntries : entries;
 
-			foreach (Entry entry in glbEntries)
+			foreach (Entry entry in shownEntries)
 			{
 				// A difficulty not listed below keeps white.
 				Color color = Color.White;
