@@ -687,7 +687,7 @@ namespace Doodleman.Framework
 
             // The bounce is the larger leg sine times legLength, floored at 0. Draw lifts the body
             // by this amount, so the figure rises mid-stride.
-            bounce = MathHelper.SmoothStep(bounce, (float)Math.Max(Math.Max(sin1, sin2) * legLength, low), .25f);
+            bounce = MathHelper.SmoothStep(bounce, Math.Max(Math.Max(sin1, sin2) * legLength, low), .25f);
         }
 
         /// <summary>
@@ -745,7 +745,7 @@ namespace Doodleman.Framework
                 spriteBatch.Begin();
                 // A black enemy gets a gray bam. Otherwise the bam is half-bright, fades with
                 // hitTime, and gets a random rotation each frame.
-                spriteBatch.Draw(manager.Bam, new Vector2(bounds.Center.X + manager.ScreenBounds.X, bounds.Center.Y + manager.ScreenBounds.Y), null, color == Color.Black ? Color.DimGray : new Color(new Vector4(color.ToVector3() / 2, (float)hitTime)), (float)r.NextDouble() * MathHelper.TwoPi, new Vector2(manager.Bam.Width / 2, manager.Bam.Height / 2), 1, SpriteEffects.None, 0);
+                spriteBatch.Draw(manager.Bam, new Vector2(bounds.Center.X + manager.ScreenBounds.X, bounds.Center.Y + manager.ScreenBounds.Y), null, color == Color.Black ? Color.DimGray : new Color(new Vector4(color.ToVector3() / 2, hitTime)), (float)r.NextDouble() * MathHelper.TwoPi, new Vector2(manager.Bam.Width / 2, manager.Bam.Height / 2), 1, SpriteEffects.None, 0);
                 spriteBatch.End();
             }
 

@@ -107,7 +107,7 @@ namespace Doodleman.Screens
                 // Players and enemies share one row of evenly spaced slots. With 2 players and 1
                 // computer the width is split by 4, so players start at 1/4 and 2/4 and the enemy
                 // at 3/4.
-                player.Position = new Vector2(ScreenManager.ScreenBounds.Width * ((i + 1) / ((float)numPlayers + (float)numComputers + 1)),0);
+                player.Position = new Vector2(ScreenManager.ScreenBounds.Width * ((i + 1) / ((float)numPlayers + numComputers + 1)),0);
                 players.Add(player);
                 // Stopping the menu cue here means MainMenu.LoadContent sees it is not playing and
                 // starts it again on return.
@@ -122,7 +122,7 @@ namespace Doodleman.Screens
                 enemy.Speed = 2.5f;
                 enemy.Power = 10;
                 enemy.FallRate = 0.1f;
-                enemy.Position = new Vector2(ScreenManager.ScreenBounds.Width * ((numPlayers + i + 1) / ((float)numPlayers + (float)numComputers + 1)), 0);
+                enemy.Position = new Vector2(ScreenManager.ScreenBounds.Width * ((numPlayers + i + 1) / ((float)numPlayers + numComputers + 1)), 0);
                 enemies.Add(enemy);
             }
             doodle = new Doodle();
@@ -271,7 +271,7 @@ namespace Doodleman.Screens
             foreach (Player player in players)
             {
                 //Draw the health bars
-                Rectangle healthBarSource = new Rectangle(0, 0, (int)((double)healthBar.Width * player.Health / 100), healthBar.Height);
+                Rectangle healthBarSource = new Rectangle(0, 0, (int)(healthBar.Width * player.Health / 100), healthBar.Height);
                 ScreenManager.SpriteBatch.Begin();
                 ScreenManager.SpriteBatch.Draw(healthBar, new Vector2(this.ScreenManager.ScreenBounds.Width - healthBar.Width * scale, 10 + height) + ScreenManager.ScreenOffset, healthBarSource, player.Color, 0, Vector2.Zero, scale, SpriteEffects.None, 0);
                 //Draw the score
