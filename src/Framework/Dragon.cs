@@ -193,8 +193,7 @@ namespace Doodleman.Framework
         {
             base.Draw();
 
-            ScreenManager men = manager;
-            SpriteBatch spriteBatch = men.SpriteBatch;
+            SpriteBatch spriteBatch = manager.SpriteBatch;
 
             spriteBatch.Begin();
 

@@ -147,19 +147,14 @@ namespace Doodleman.Screens
             // Draw the selected entry in white, otherwise black.
             Color color = isSelected ? Color.White : Color.Black;
 
-            double time = gameTime.TotalGameTime.TotalSeconds;
-
-            float pulsate = (float)Math.Sin(time * 6) + 1;
-
             // The selected entry grows up to 1 + 1/6, about 17% larger.
             float scale = 1 + (this.selectionFade) / 6;
 
             // Alpha follows the screen transition, so entries fade in and out with their menu.
             color = new Color(color.R, color.G, color.B, screen.TransitionAlpha);
 
-            ScreenManager men = screen.ScreenManager;
-            SpriteBatch spriteBatch = men.SpriteBatch;
-            SpriteFont font = men.Font;
+            SpriteBatch spriteBatch = screen.ScreenManager.SpriteBatch;
+            SpriteFont font = screen.ScreenManager.Font;
 
             // Draw text, centered on the middle of each line.
             Vector2 origin = new Vector2(0, font.LineSpacing / 2);

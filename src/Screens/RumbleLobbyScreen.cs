@@ -111,8 +111,6 @@ namespace Doodleman.Screens
 
         public override void HandleInput(InputState input)
         {
-            int numControllers;
-
             if (MenuEntries[SelectedEntry]==players)
             {
                 // Move to the previous value when the left arrow is pressed.
@@ -132,7 +130,7 @@ namespace Doodleman.Screens
                     || input.IsNewButtonPress(Microsoft.Xna.Framework.Input.Buttons.DPadRight))
                 {
                     // At or past the controller count, wraps back to a single player.
-                    numControllers = input.ConnectedControllers; if (numPlayers < numControllers)
+                    if (numPlayers < input.ConnectedControllers)
                         numPlayers++;
                     else
                         numPlayers = 1;

@@ -78,7 +78,6 @@ namespace Doodleman.Screens
 
 		public override void HandleInput(InputState input)
 		{
-			KeyboardState keyboardState = input.CurrentKeyboardStates[0];
 			if (input.IsNewButtonPress(Buttons.A) || input.IsNewButtonPress(Buttons.Start))
 			{
 				ExitScreen();
