@@ -109,7 +109,7 @@ namespace Doodleman.Screens
             }
 
             //Make sure the gamepads are not vibrating
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < InputState.MaxInputs; i++)
             {
                 GamePad.SetVibration((PlayerIndex)i, 0, 0);
             }

@@ -61,7 +61,7 @@ namespace Doodleman.Screens
                 // Uses the lowest-numbered pad that pressed select, falling back to
                 // PlayerIndex.One.
                 PlayerIndex playerIndex = PlayerIndex.One;
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < InputState.MaxInputs; i++)
                     if (input.IsMenuSelect((PlayerIndex)i))
                     {
                         playerIndex = (PlayerIndex)i;
