@@ -13,9 +13,9 @@ using Xunit;
 namespace Doodleman.Tests
 {
     /// <summary>
-    /// One test for each job of the game, reached the way a player reaches it.
+    /// One test for each feature of the game, reached the way a player reaches it.
     /// </summary>
-    public class JobTests
+    public class FeatureTests
     {
         static Type[] Stack(GameHarness game)
         {
